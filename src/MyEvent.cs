@@ -33,10 +33,3 @@ public class MyEventData
         this.param_v2 = param_v2;
     }
 }
-
-//------------------------------------------------------------------
-[System.Serializable]
-public class MyEvent : UnityEvent<MyEventData>
-{
-
-}

@@ -123,6 +123,8 @@ public class PlayerControl : MonoBehaviour
         StartFire();
 
         MyEventManager.Instance.StartListening( MyEventManager.MyEventType.STOP_GUARD, StopGuard );
+        MyEventManager.Instance.StartListening( MyEventManager.MyEventType.PLAYER_MOVE, PlayerMove );
+        MyEventManager.Instance.StartListening( MyEventManager.MyEventType.PLAYER_ROTATION, PlayerRotation );
 
         if( isAuto )
         {
@@ -171,6 +173,8 @@ public class PlayerControl : MonoBehaviour
     private void OnDestroy()
     {
         MyEventManager.Instance.StopListening( MyEventManager.MyEventType.STOP_GUARD, StopGuard );
+        MyEventManager.Instance.StopListening( MyEventManager.MyEventType.PLAYER_MOVE, PlayerMove );
+        MyEventManager.Instance.StopListening( MyEventManager.MyEventType.PLAYER_ROTATION, PlayerRotation );
     }
 
     #endregion

@@ -151,6 +151,13 @@ public class UIMain : MonoBehaviour
         MyEventManager.Instance.TriggerEvent(MyEventManager.MyEventType.PLAY, new MyEventData());
     }
 
+    public void OnClickShop()
+    {
+        GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.effect_btn, false, 1, 0, true);
+
+        MyEventManager.Instance.TriggerEvent(MyEventManager.MyEventType.MENU_SHOP, new MyEventData());
+    }
+
     public void OnClickRanking()
     {
         GameSoundManager.Instance.PlaySFX(GameSoundManager.GameSound.effect_btn, false, 1, 0, true);

@@ -75,7 +75,7 @@ public class UISlotStationBody : MonoBehaviour
 				}
 				else
 				{
-					message = "ere is not enough coin.";
+					message = "There is not enough coin.";
 				}
 				comp.SetData(true, message, null);
 			}

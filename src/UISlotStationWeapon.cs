@@ -105,7 +105,7 @@ public class UISlotStationWeapon : MonoBehaviour
 				}
 				else
 				{
-					message = "ere is not enough coin.";
+					message = "There is not enough coin.";
 				}
 				comp.SetData(true, message, null);
 			}
@@ -155,7 +155,7 @@ public class UISlotStationWeapon : MonoBehaviour
 				}
 				else
 				{
-					message = "ere is not enough coin.";
+					message = "There is not enough coin.";
 				}
 				comp.SetData(true, message, null);
 			}

@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Plays the Unity player's part: loads the Intro scene, then runs the commands typed on standard
+/// input until "quit", the end of the input or the game's own quit.
+/// </summary>
+public static class Program
+{
+    public static void Main()
+    {
+        Scenes.Start();
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
+            try
+            {
+                Commands.Run(line, Console.Out);
+            }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine(e.Message);
+            }
+        }
+        if (!Engine.QuitRequested)
+            Application.Quit();
+    }
+}
