@@ -40,6 +40,33 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
+    /// The n-th (from 0) active object carrying T, as the example's commands count them.
+    /// </summary>
+    protected static T Find<T>(int n = 0) where T : Component
+    {
+        return Commands.Find(typeof(T).Name, n).GetComponent<T>();
+    }
+
+    /// <summary>
+    /// What Debug.Log printed while the action ran.
+    /// </summary>
+    protected static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>
     /// Runs typed commands of the example, one a line, and returns what they printed.
     /// </summary>
     protected static string Type(params string[] lines)
