@@ -17,7 +17,7 @@ public static class Program
             {
                 Commands.Run(line, Console.Out);
             }
-            catch (ArgumentException e)
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
             {
                 Console.WriteLine(e.Message);
             }

@@ -38,7 +38,8 @@ public static class Scenes
             camera.orthographicSize = 6f;
             mainCamera.AddComponent<CameraControl>();
 
-            // NGUI's root works in pixels: its camera shows 720 units from top to bottom.
+            // As in NGUI, the root's scale fits manualHeight pixels into the two world units that
+            // its camera shows from top to bottom.
             GameObject uiRoot = new GameObject("UI Root");
             uiRoot.AddComponent<UIRoot>().manualHeight = 720;
             GameObject uiCamera = new GameObject("Camera");
@@ -46,7 +47,7 @@ public static class Scenes
             uiCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
             Camera ui = uiCamera.AddComponent<Camera>();
             ui.orthographic = true;
-            ui.orthographicSize = 360f;
+            ui.orthographicSize = 1f;
             uiCamera.AddComponent<UICamera>();
 
             new GameObject("BackGround").AddComponent<BackGround>();

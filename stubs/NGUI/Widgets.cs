@@ -21,7 +21,19 @@ public class UIRoot : MonoBehaviour
 		}
 	}
 
-	void OnEnable() { s_List.Add(this); }
+	void OnEnable()
+	{
+		s_List.Add(this);
+		Update();
+	}
+
+	/// <summary>
+	/// As in NGUI, the root scales its transform so that manualHeight pixels span two world units.
+	/// </summary>
+	void Update()
+	{
+		transform.localScale = Vector3.one * (2f / manualHeight);
+	}
 
 	void OnDisable() { s_List.Remove(this); }
 }
