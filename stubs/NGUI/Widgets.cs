@@ -40,7 +40,6 @@ public class UIRoot : MonoBehaviour
 
 public class UIWidget : MonoBehaviour
 {
-	public int width = 100;
 	public int height = 100;
 
 	public Transform cachedTransform { get { return transform; } }

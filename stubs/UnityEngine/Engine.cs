@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const int FramesPerSecond = 60;
+        internal const int FramesPerSecond = 60;
 
         static int s_Frame;
         static readonly List<GameObject> s_Objects = new List<GameObject>();

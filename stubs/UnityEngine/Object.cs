@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public enum HideFlags
     {
-        None = 0,
         DontSave = 52
     }
 
@@ -71,8 +70,6 @@ namespace UnityEngine
         }
 
         public override int GetHashCode() { return m_InstanceID; }
-
-        public override string ToString() { return name; }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
 

@@ -132,8 +132,6 @@ namespace UnityEngine
         Vector3[] m_Positions = new Vector3[0];
 
         public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
-
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 
     public enum ParticleSystemCurveMode

@@ -82,8 +82,6 @@ namespace UnityEngine
             get { return m_Parent == null ? this : m_Parent.root; }
         }
 
-        public int childCount { get { return m_Children.Count; } }
-
         public Transform GetChild(int index) { return m_Children[index]; }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
