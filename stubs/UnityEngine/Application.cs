@@ -83,7 +83,8 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Engine.LogError(exception.ToString());
+            Engine.Errors.Add(exception.ToString());
+            Console.Error.WriteLine(exception);
         }
     }
 

@@ -30,7 +30,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         /// <summary>
-        /// Every exception and error logged since the last Reset, so a test can assert there was none.
+        /// Every exception logged since the last Reset, so a test can assert there was none.
         /// </summary>
         public static readonly List<string> Errors = new List<string>();
 
@@ -97,12 +97,6 @@ namespace UnityEngine
             Input.Reset();
             Gizmos.Reset();
             PlayerPrefs.Unload();
-        }
-
-        internal static void LogError(string message)
-        {
-            Errors.Add(message);
-            Console.Error.WriteLine(message);
         }
 
         internal static IEnumerable<GameObject> Objects()
@@ -362,11 +356,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool HasMethod(MonoBehaviour mb, string name)
-        {
-            return FindMethod(mb.GetType(), name) != null;
-        }
-
         /// <summary>
         /// Calls a message by name, as Unity does: private and inherited methods count, a missing
         /// one is skipped, and an exception is logged while the frame goes on.
@@ -477,8 +466,6 @@ namespace UnityEngine
             }
             object wait = co.m_Routine.Current;
             co.m_YieldFrame = s_Frame;
-            if (wait is IEnumerator)
-                wait = StartCoroutine(co.m_Owner, (IEnumerator)wait, null);
             co.m_Wait = wait;
             if (wait is WaitForSeconds)
                 co.m_ResumeAt = now + ((WaitForSeconds)wait).m_Seconds;
