@@ -518,22 +518,25 @@ public class DataObject : MonoBehaviour
 
         //가이드 구역 왼쪽 하단을 (0,0) 으로 상정하고, 가이드 구역의 사사분면을 나눈다.
         int lineFloor = 1;
-        // The quadrant picks the edge: 1 is right, 2 bottom, 3 left, 4 top.
+        // The quadrant names two edges, 1 right, 2 bottom, 3 left, 4 top; the line meets the side
+        // first when it reaches the side's x before the top's or bottom's y.
+        bool sideFirst = ((vTarget.x > vOrigin.x ? DataObject.GUARD_RIGHT : DataObject.GUARD_LEFT) - vOrigin.x) / (vTarget.x - vOrigin.x)
+            <= ((vTarget.y > vOrigin.y ? DataObject.GUARD_TOP : DataObject.GUARD_BUTTOM) - vOrigin.y) / (vTarget.y - vOrigin.y);
         if (vOrigin.x <= vTarget.x && vOrigin.y <= vTarget.y)
         {
-            lineFloor = 1;
+            lineFloor = sideFirst ? 1 : 4;
         }
         else if (vOrigin.x <= vTarget.x && vOrigin.y >= vTarget.y)
         {
-            lineFloor = 2;
+            lineFloor = sideFirst ? 1 : 2;
         }
         else if (vOrigin.x >= vTarget.x && vOrigin.y >= vTarget.y)
         {
-            lineFloor = 3;
+            lineFloor = sideFirst ? 3 : 2;
         }
         else
         {
-            lineFloor = 4;
+            lineFloor = sideFirst ? 3 : 4;
         }
 
         Vector3 vDest = Vector3.zero;

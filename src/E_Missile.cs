@@ -62,8 +62,10 @@ public class E_Missile : MonoBehaviour
     //------------------------------------------------------------ 
     public void InPush()
     {
-        // Stops forward flight before starting the push so the two movements never run together.
+        // Stops forward flight, and a push still running, before starting the push so two
+        // movements never run together.
         StopCoroutine("CoFireM");
+        StopCoroutine("CoMovePush");
         StartCoroutine("CoMovePush");
     }
 

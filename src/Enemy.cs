@@ -15,6 +15,7 @@ public class Enemy : MonoBehaviour
     GameObject objBomb;
     GameObject objHit;
     bool boss;
+    bool dead;
 
     /// <summary>
     /// Per laser weapon id, how many physics steps that laser has overlapped this enemy; only every
@@ -137,7 +138,7 @@ public class Enemy : MonoBehaviour
                 Destroy(objHitObj, 1f);
 
                 // 다이 체크.
-                if (nHP <= 0)
+                if (nHP <= 0 && !dead)
                 {
                     GameObject objExpireObj = GameObject.Instantiate(objExpire);
                     objExpireObj.transform.position = this.transform.position;
@@ -185,7 +186,7 @@ public class Enemy : MonoBehaviour
                     Destroy(objHitObj, 1f);
 
                     // 다이 체크.
-                    if (nHP <= 0)
+                    if (nHP <= 0 && !dead)
                     {
                         GameObject objExpireObj = GameObject.Instantiate(objExpire);
                         objExpireObj.transform.position = this.transform.position;
@@ -223,7 +224,7 @@ public class Enemy : MonoBehaviour
         Destroy(objHitObj, 1f);
 
         // 다이 체크.
-        if (nHP <= 0)
+        if (nHP <= 0 && !dead)
         {
             GameObject objExpireObj = GameObject.Instantiate(objExpire);
             objExpireObj.transform.position = this.transform.position;
@@ -235,6 +236,9 @@ public class Enemy : MonoBehaviour
     //------------------------------------------------------------
     void EnemyDie()
     {
+        // The object goes at the end of the frame, so a later hit in the same step must not kill
+        // it again.
+        dead = true;
         // Drops are tried in order, each roll 30 in 1000 (3%). Magnet is tried only while no
         // magnet is active, guard only while guard is off; a failed roll falls through to the
         // next, and coins are the fallback.

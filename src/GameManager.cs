@@ -12,7 +12,7 @@ public class GameManager : MonoBehaviour {
 	UIDead m_UiDead;
 
 	int playcount;
-	float BackKeyTime;
+	float BackKeyTime = -2f;
 
 	public enum FSM_STATUS {
 		ENTER = 0,
@@ -74,9 +74,9 @@ public class GameManager : MonoBehaviour {
 		ChangeGameFsm(GameFSM.DEAD);
 	}
 	private void PlayerSetting(MyEventData param) {
-		// Assumes a player exists; this runs with m_Player null after the dead screen has already
-		// destroyed it.
-		Destroy(m_Player.gameObject);
+		// The dead screen may have destroyed the player already.
+		if (m_Player != null)
+			Destroy(m_Player.gameObject);
 		m_Player = null;
 	}
 
@@ -112,8 +112,8 @@ public class GameManager : MonoBehaviour {
 		}
 
 		if(Input.GetKeyDown(KeyCode.Escape)){
-			// BackKeyTime starts at 0, so a press within the first two seconds after launch quits
-			// at once. Example: first press at 10.0 shows the toast, a press at 11.5 quits, and
+			// BackKeyTime starts two seconds before launch, so the first press always shows the
+			// toast. Example: first press at 10.0 shows the toast, a press at 11.5 quits, and
 			// one at 12.5 shows it again.
 			if(BackKeyTime + 2f > Time.time){
 				Application.Quit();

@@ -24,9 +24,8 @@ public class GameOption
 
 	static void Load()
 	{
-		// The stored language defaults to "English", so the system-language branch below runs only
-		// when an empty string was saved.
-		gameLanguage = PlayerPrefs.GetString("GameLanguage", "English");
+		// With no language stored, or an empty one, the system language picks it.
+		gameLanguage = PlayerPrefs.GetString("GameLanguage", string.Empty);
 		if (gameLanguage == string.Empty)
 		{
 			switch (Application.systemLanguage)

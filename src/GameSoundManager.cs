@@ -308,9 +308,8 @@ public class GameSoundManager : MonoBehaviour
                 audioClip.clip = LoadAudio(clipName);
             }
 
-            // The name must match a GameMusic member. Enum.Parse throws ArgumentException, which
-            // is not a UnityException and so escapes the catch.
-            last_musicid = (GameMusic)System.Enum.Parse(typeof(GameMusic), clipName);
+            // A name that is no GameMusic member records None.
+            System.Enum.TryParse(clipName, out last_musicid);
             audioClip.volume = 0;
             audioClip.Play();
             float targetVolumn = (float)GameOption.musicVolume * 0.01f * volumeRate;
@@ -426,15 +425,14 @@ public class GameSoundManager : MonoBehaviour
     {
         mb_MuteMusic = flag;
 
-        // Unmuting fades the existing track back in, but if muting already destroyed it, nothing
-        // plays until PlayMusic is called.
+        // Muting fades the track out and destroys it, so unmuting plays the last track again.
         if (mb_MuteMusic)
         {
             StopMusic();
         }
         else
         {
-            StartMusic();
+            PlayMusic(last_musicid);
         }
     }
 }

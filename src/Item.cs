@@ -81,7 +81,7 @@ public class Item : MonoBehaviour
             }
             else
             {
-                vTarget = new Vector3(transform.position.x, DataObject.GUARD_BUTTOM, 1);
+                vTarget = new Vector3(vTarget.x, DataObject.GUARD_BUTTOM, 1);
                 // Once a second the target shifts by up to one unit sideways, e.g. x 2 becomes
                 // somewhere in 1 to 3.
                 if (Time.time- stTime> 1f)

@@ -39,8 +39,9 @@ public class MoveOnPathScript : MonoBehaviour
 
 
     /// <summary>
-    /// Stops whichever movement coroutine matches m_Status and starts the knockback. The coroutines
-    /// are started by string name, so they must also be stopped by the same name. m_Status is
+    /// Stops whichever movement coroutine matches m_Status, and a knockback still running, then
+    /// starts the knockback. The coroutines are started by string name, so they must also be
+    /// stopped by the same name. m_Status is
     /// deliberately left unchanged so that OutPush can resume the same phase.
     /// </summary>
     public void InPush()
@@ -56,6 +57,7 @@ public class MoveOnPathScript : MonoBehaviour
         else if(m_Status == EnemyMoveStatus.MOVE_FINISH)
             StopCoroutine("CoMoveFinish");
 
+        StopCoroutine("CoMovePush");
         StartCoroutine("CoMovePush");
     }
 
@@ -118,15 +120,14 @@ public class MoveOnPathScript : MonoBehaviour
         if (tbEnemy.path2 != null)
             Path2 = Resources.Load<EditorPathScript>("Enemy/Path/" + tbEnemy.path2);
 
-        if (Path1 != null)
+        if (Path1 != null && tbEnemy.move_type != EnemyMoveType.MOVE_NO_PATH)
         {
             m_Status = EnemyMoveStatus.MOVE_PATH1;
             InitMovePath1();
             StartCoroutine("CoMovePath1");
         }
 
-        // This check comes after the Path1 block, so a no-path move type takes the last word on
-        // m_Status.
+        // A no-path move type never follows Path1, even when its data names one.
         if(tbEnemy.move_type == EnemyMoveType.MOVE_NO_PATH)
         {
             m_Status = EnemyMoveStatus.MOVE_NO_PATH;

@@ -48,9 +48,12 @@ public class MyEventManager : MonoBehaviour { // 최상위 이벤트 매니저 -
         {
             if (!_instance)
             {
-                // Reuses an instance already in the scene before creating one. That found instance
-                // does not get Init here, so its dictionary stays null unless Init runs elsewhere.
+                // Reuses an instance already in the scene before creating one.
                 _instance = FindObjectOfType(typeof(MyEventManager)) as MyEventManager;
+                if (_instance)
+                {
+                    _instance.Init();
+                }
 
                 if (!_instance)
                 {

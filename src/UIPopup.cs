@@ -21,6 +21,9 @@ public class UIPopup : MonoBehaviour
 	public void SetData(bool isOK, string message, UnityAction Callback)
 	{
 		m_Msg.text = message;
+		m_BtnOK.SetActive(isOK);
+		m_BtnYES.SetActive(!isOK);
+		m_BtnNO.SetActive(!isOK);
 		this.Callback = Callback;
 	}
 

@@ -158,6 +158,11 @@ public class WeaponBase : MonoBehaviour {
         else if (tbWeapon.type == TBWeapon.TYPE_L)
         {
             StopCoroutine("CoWeaponL");
+            if (col != null)
+            {
+                Destroy(col.gameObject);
+            }
+            lineRend.SetPositions(new Vector3[2]);
         }
         else if (tbWeapon.type == TBWeapon.TYPE_A)
         {
@@ -174,6 +179,10 @@ public class WeaponBase : MonoBehaviour {
         else if (tbWeapon.type == TBWeapon.TYPE_AR)
         {
             StopCoroutine("CoWeaponAR");
+            if (ar != null)
+            {
+                Destroy(ar.gameObject);
+            }
         }
     }
 

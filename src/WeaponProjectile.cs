@@ -174,7 +174,7 @@ public class WeaponProjectile : MonoBehaviour
 			}
 
 			// 타겟 방향 각도를 구해서 회전시키기
-			Vector3 diff = target - transform.position;
+			Vector3 diff = (nearest != null ? nearest.position : target) - transform.position;
 			diff.Normalize();
 			float rot_z = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
 			Quaternion rot = Quaternion.Euler(0f, 0f, rot_z - 90f);

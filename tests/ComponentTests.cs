@@ -88,6 +88,12 @@ public class ComponentTests : GameTest
         sound.PlayMusic(Music.bgm_main);
         Engine.Step();
         Assert.Null(MusicSource());
+
+        // Unmuted, the last track plays and fades in again.
+        sound.MuteMusic(false);
+        Engine.Run(1.5f);
+        Assert.True(MusicSource().isPlaying);
+        Assert.Equal(0.3f, sound.GetMusicVolume(), 3);
     }
 
     [Fact]
@@ -155,9 +161,14 @@ public class ComponentTests : GameTest
     {
         GameObject popup = NGUITools.AddChild(new GameObject("UI Root"), Resources.Load<GameObject>("UI/UIPopup"));
         int called = 0;
-        popup.GetComponent<UIPopup>().SetData(true, "Sure?", () => called++);
+        Transform container = popup.transform.GetChild(0);
+        // Children of the container: Msg, BtnOK, BtnYES, BtnNO.
+        popup.GetComponent<UIPopup>().SetData(true, "Note", null);
+        Assert.Equal(new[] { true, false, false }, new[] { container.GetChild(1).gameObject.activeSelf, container.GetChild(2).gameObject.activeSelf, container.GetChild(3).gameObject.activeSelf });
+        popup.GetComponent<UIPopup>().SetData(false, "Sure?", () => called++);
         Engine.Step();
         Assert.Equal("Sure?", popup.GetComponentInChildren<UILabel>().text);
+        Assert.Equal(new[] { false, true, true }, new[] { container.GetChild(1).gameObject.activeSelf, container.GetChild(2).gameObject.activeSelf, container.GetChild(3).gameObject.activeSelf });
 
         popup.SendMessage("OnClickYes");
         Engine.Step();
@@ -165,7 +176,6 @@ public class ComponentTests : GameTest
         Assert.True(popup != null);
 
         popup.SendMessage("OnClickClose");
-        Transform container = popup.transform.GetChild(0);
         Engine.Run(0.15f);
         Assert.InRange(container.localScale.x, 0.1f, 0.9f);
         Engine.Run(0.2f);

@@ -151,6 +151,8 @@ public class DataTests : GameTest
     [InlineData(0f, -3f, 0f, -6f)]
     [InlineData(4f, 0f, 9.5f, 0f)]
     [InlineData(-4f, 0f, -9.5f, 0f)]
+    [InlineData(1f, 3f, 2f, 6f)]
+    [InlineData(4f, -1f, 9.5f, -2.375f)]
     public void GetDestVector_PicksEdgeByDirection(float tx, float ty, float x, float y)
     {
         Assert.Equal(new Vector3(x, y, 0f), DataObject.Instance.GetDestVector(Vector3.zero, new Vector3(tx, ty, 0f)));
@@ -232,6 +234,8 @@ public class DataTests : GameTest
     {
         int heard = 0;
         UnityAction<MyEventData> listener = d => heard++;
+        // A manager already in the scene is the one used.
+        new GameObject("Events").AddComponent<MyEventManager>();
         MyEventManager events = MyEventManager.Instance;
         events.StartListening(MyEventManager.MyEventType.PLAY, listener);
         events.StartListening(MyEventManager.MyEventType.PLAY, listener);

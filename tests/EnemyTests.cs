@@ -92,11 +92,14 @@ public class EnemyTests : GameTest
         return Mathf.Abs(p.x) >= 9.3f || Mathf.Abs(p.y) >= 5.8f;
     }
 
-    [Fact]
-    public void Job11_NoPathEnemyChasesTheShipFromAnEdge()
+    // A path named beside the no-path type is not followed.
+    [Theory]
+    [InlineData(null)]
+    [InlineData("path_loop")]
+    public void Job11_NoPathEnemyChasesTheShipFromAnEdge(string path1)
     {
         PlayerControl ship = Ship();
-        Enemy enemy = Spawn(ship, Vector3.zero, Data(Move.MOVE_NO_PATH, speed: 1f));
+        Enemy enemy = Spawn(ship, Vector3.zero, Data(Move.MOVE_NO_PATH, speed: 1f, path1: path1));
         Engine.Step();
         Assert.True(OnEdge(enemy.transform.position));
         float start = Vector3.Distance(enemy.transform.position, ship.transform.position);
@@ -164,6 +167,8 @@ public class EnemyTests : GameTest
         Enemy tough = Spawn(ship, new Vector3(-3f, 0f, 0f), Data(Move.MOVE_PATH1_LOOP, hp: 17));
         Enemy weak = Spawn(ship, new Vector3(3f, 0f, 0f), Data(Move.MOVE_PATH1_LOOP, hp: 16));
         WeaponProjectile first = Shot(1, new Vector3(-3f, -1f, 0f), new Vector3(-3f, 6f, 0f));
+        // Two shots reach the weak one in the same step: it dies once.
+        Shot(1, new Vector3(3f, -1f, 0f), new Vector3(3f, 6f, 0f));
         Shot(1, new Vector3(3f, -1f, 0f), new Vector3(3f, 6f, 0f));
 
         Engine.Run(0.2f);
@@ -214,13 +219,25 @@ public class EnemyTests : GameTest
         Assert.Equal(new[] { 1, 0, 0, 0, 1, 0, 0, 0, 1 }, hits);
         Assert.NotNull(Object.FindObjectsOfType<WeaponProjectile>().Single());
 
+        // Stopped, the beam leaves no collider behind; started again, it has one.
+        beam.StopFire();
+        Engine.Step();
+        Assert.Empty(Object.FindObjectsOfType<WeaponProjectile>());
+        beam.StartFire();
+        Engine.Step();
+        Assert.Single(Object.FindObjectsOfType<WeaponProjectile>());
+
         Object.Destroy(beam.gameObject);
         Engine.Step();
         Enemy touched = Spawn(ship, Vector3.zero, Data(Move.MOVE_PATH1_LOOP, hp: 1));
-        Weapon(11);
+        WeaponBase follow = Weapon(11);
         Engine.Run(0.2f);
         Assert.True(touched == null);
         Assert.NotNull(Object.FindObjectsOfType<WeaponProjectile>().Single());
+        follow.StopFire();
+        follow.StartFire();
+        Engine.Step();
+        Assert.Single(Object.FindObjectsOfType<WeaponProjectile>());
     }
 
     [Fact]

@@ -289,5 +289,7 @@ public class PlayTests : GameTest
         Type("wait 0.1");
 
         Assert.NotNull(Find<UIDead>());
+        // The ship is gone already, so resetting the player has nothing to remove.
+        EnemyTests.Trigger(MyEventManager.MyEventType.PLAYER_RESETTING);
     }
 }

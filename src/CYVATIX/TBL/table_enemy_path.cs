@@ -150,7 +150,7 @@ namespace CYVATIX.TBL
                     }
 
                     // FileMode.Create replaces any existing file.
-                    FileStream fileStream = new FileStream( string.Format( "{0}\\{1}", directoryPath, _fileName ), FileMode.Create );
+                    using FileStream fileStream = new FileStream( string.Format( "{0}\\{1}", directoryPath, _fileName ), FileMode.Create );
                     // GetBuffer returns the whole internal buffer, which can be longer than the
                     // data, so only Length bytes are written.
                     byte[] data = memoryStream.GetBuffer();

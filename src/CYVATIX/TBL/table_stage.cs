@@ -163,7 +163,7 @@ namespace CYVATIX.TBL
                         binary_stream.Write(values._path2_rotation); //패스 방향2
                     }
 
-                    FileStream fileStream = new FileStream(directoryPath + "\\" + _fileName, FileMode.Create);
+                    using FileStream fileStream = new FileStream(directoryPath + "\\" + _fileName, FileMode.Create);
                     // GetBuffer returns the whole internal buffer, which can be longer than the
                     // data, so only Length bytes are written.
                     byte[] buffer = memoryStream.GetBuffer();

@@ -128,7 +128,7 @@ namespace CYVATIX.TBL
                         binary_stream.Write(values._price_up); //업그레이드 시 가격
                     }
 
-                    FileStream fileStream = new FileStream(directoryPath + "\\" + _fileName, FileMode.Create);
+                    using FileStream fileStream = new FileStream(directoryPath + "\\" + _fileName, FileMode.Create);
                     // Only memoryStream.Length bytes of the internal buffer are valid data.
                     byte[] buffer = memoryStream.GetBuffer();
                     fileStream.Write(buffer, 0, (int)memoryStream.Length);
