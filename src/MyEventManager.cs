@@ -50,21 +50,17 @@ public class MyEventManager : MonoBehaviour { // 최상위 이벤트 매니저 -
             {
                 // Reuses an instance already in the scene before creating one.
                 _instance = FindObjectOfType(typeof(MyEventManager)) as MyEventManager;
-                if (_instance)
-                {
-                    _instance.Init();
-                }
 
                 if (!_instance)
                 {
                     GameObject obj = new GameObject();
                     obj.name = "_MyEventManager";
                     _instance = obj.AddComponent<MyEventManager>();
-                    // Init must run before any StartListening call, since the dictionary starts
-                    // out null.
-                    _instance.GetComponent<MyEventManager>().Init();
                     DontDestroyOnLoad(_instance.gameObject);
                 }
+                // Init must run before any StartListening call, found or created, since the
+                // dictionary starts out null.
+                _instance.Init();
             }
 
             return _instance;
